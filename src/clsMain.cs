@@ -50,7 +50,7 @@ namespace PIN_Sentry
 
                 isf = IsolatedStorageFile.GetUserStoreForApplication();
                 isfs = isf.OpenFile("passwords.txt", FileMode.Open);
-                StreamReader sr = new StreamReader(isfs);
+                using StreamReader sr = new StreamReader(isfs);
 
                 //read the file and decrypt
                 List<String> liStrings = new List<string>();
