@@ -162,7 +162,7 @@ namespace PhoneHost
         static Control Find(string sName)
         {
             string[] sParts = sName.Split(':');
-            int iRow = sParts.Length > 1 ? int.Parse(sParts[1]) : 1;
+            int iRow = sParts.Length > 1 && int.TryParse(sParts[1], out int i) ? i : 1;
             (object o, bool blShown) = Walk(Page, true).Where(x => (x.o as FrameworkElement)?.Name == sParts[0]).Skip(iRow - 1).FirstOrDefault();
             string sRefused = o == null ? "there is no " : !blShown ? "hidden: " : !(o is Control c) || !c.IsEnabled ? "disabled: " : null;
             if (sRefused == null) return (Control)o;
@@ -173,7 +173,13 @@ namespace PhoneHost
         static void Type(string sName, string sText)
         {
             Control c = Find(sName);
+            DateTime dValue = default;
             if (c == null) return;
+            if (!(c is TextBox || c is PasswordBox || c is DatePicker && DateTime.TryParse(sText, CultureInfo.InvariantCulture, out dValue)))
+            {
+                Console.WriteLine("Refused, not a text box or not a date: " + sName);
+                return;
+            }
             s_app.RunHandler(() =>
             {
                 c.Focus();
@@ -181,17 +187,21 @@ namespace PhoneHost
                 {
                     case TextBox t: t.Text = sText; break;
                     case PasswordBox p: p.Password = sText; break;
-                    case DatePicker d: d.Value = DateTime.Parse(sText, CultureInfo.InvariantCulture); break;
-                    default: Console.WriteLine("Refused, not a text box: " + sName); break;
+                    case DatePicker d: d.Value = dValue; break;
                 }
             });
         }
 
         static void Tap(string sName)
         {
-            if (Find(sName) is Button b)
+            Control c = Find(sName);
+            if (c is Button b)
             {
                 s_app.RunHandler(b.OnClick);
+            }
+            else if (c != null)
+            {
+                Console.WriteLine("Refused, not a button: " + sName);
             }
         }
 
