@@ -16,7 +16,7 @@ namespace PIN_Sentry
 
         /// <summary>
         /// Decides whether typing in pwbPassword enables btnOK (unlock mode). In setup mode
-        /// btnSavePW is controlled from pwbPassword2 instead.
+        /// it checks btnSavePW as pwbPassword2 does.
         /// </summary>
         bool m_blNewPW; //Init with true if passwords.txt does not exists
 
@@ -167,6 +167,10 @@ namespace PIN_Sentry
                 {
                     btnOK.IsEnabled = false;
                 }
+            }
+            else
+            {
+                pwbPassword2_PasswordChanged(sender, e);
             }
         }
 

@@ -278,13 +278,15 @@ namespace PIN_Sentry
         {
             ListBoxItem l = (ListBoxItem)listFieldnames.SelectedItem;
 
-            // Picking a name only has an effect when a row asked for it; the row reference is
-            // cleared afterwards so a later pick cannot change it.
+            // Picking a name only has an effect when a row asked for it; the row reference and the
+            // selection are cleared afterwards so a later pick cannot change it, and picking the
+            // same name again raises a change.
             if (this.m_uSelectedDescData != null && l != null)
             {
                 m_uSelectedDescData.SetDesc(l.Content.ToString());
                 HideFieldsList(true);
                 m_uSelectedDescData = null;
+                listFieldnames.SelectedItem = null;
             }
         }
 

@@ -25,6 +25,10 @@ namespace PIN_Sentry.Tests
             Assert.False(main.btnSavePW.IsEnabled);
             main.pwbPassword2.Password = "abc";
             Assert.True(main.btnSavePW.IsEnabled);
+            main.pwbPassword.Password = "abcd";
+            Assert.False(main.btnSavePW.IsEnabled);
+            main.pwbPassword.Password = "abc";
+            Assert.True(main.btnSavePW.IsEnabled);
             main.txtPWHint.Text = "hint";
             Tap(main.btnSavePW);
 
@@ -95,6 +99,10 @@ namespace PIN_Sentry.Tests
             Tap(rows[0].btnChooseField);
             add.listFieldnames.SelectedItem = add.listFieldnames.Items.Cast<ListBoxItem>().First(i => (string)i.Content == "PIN");
             Assert.Equal("PIN", rows[0].GetDesc());
+            Assert.Equal(Visibility.Collapsed, add.listFieldnames.Visibility);
+            Tap(rows[1].btnChooseField);
+            add.listFieldnames.SelectedItem = add.listFieldnames.Items.Cast<ListBoxItem>().First(i => (string)i.Content == "PIN");
+            Assert.Equal("PIN", rows[1].GetDesc());
             Assert.Equal(Visibility.Collapsed, add.listFieldnames.Visibility);
             rows[0].txtData.Text = "1234";
             rows[1].txtDesc.Text = "Not used";
