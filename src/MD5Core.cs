@@ -1,6 +1,14 @@
 using System;
 using System.Text;
 
+internal struct ABCDStruct
+{
+    public uint A;
+    public uint B;
+    public uint C;
+    public uint D;
+}
+
 namespace PIN_Sentry
 {
     /// <summary>

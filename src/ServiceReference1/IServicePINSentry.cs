@@ -1,11 +1,3 @@
-internal struct ABCDStruct
-{
-    public uint A;
-    public uint B;
-    public uint C;
-    public uint D;
-}
-
 namespace PIN_Sentry.ServiceReference1 {
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
