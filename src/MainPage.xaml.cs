@@ -68,16 +68,14 @@ namespace PIN_Sentry
             {
                 IsolatedStorageFileStream isoStreamPWFile;
                 StreamWriter sWriter;
-                string sText;
                 string sCrypt;
                 //First create the file
                 isoStreamPWFile = isoFile.OpenFile("passwords.txt", FileMode.Create);
                 sWriter = new StreamWriter(isoStreamPWFile);
-                sText = pwbPassword2.Password;
                 // The password is encrypted with itself as key; unlocking decrypts with the
                 // entered password and compares. pwbPassword2 equals pwbPassword because saving is
                 // only enabled when they match.
-                sCrypt = crypt.Encrypt(sText, pwbPassword.Password, App.sSalt);
+                sCrypt = crypt.Encrypt(pwbPassword2.Password, pwbPassword.Password, App.sSalt);
                 sCrypt = sCrypt + App.sSeparator + txtPWHint.Text;
                 sWriter.WriteLine(sCrypt);
                 sWriter.Close();

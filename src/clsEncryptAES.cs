@@ -10,8 +10,7 @@ namespace PIN_Sentry
     {
         public string Encrypt(string sInput, string sPassword, string sSalt)
         {
-            string plainText = sInput;
-            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(plainText);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(sInput);
             byte[] salt = System.Text.Encoding.UTF8.GetBytes(sSalt);
 
             System.Security.Cryptography.AesManaged aes = new System.Security.Cryptography.AesManaged();

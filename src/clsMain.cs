@@ -83,11 +83,10 @@ namespace PIN_Sentry
                     //always write the PW test line first
                     //check that the encryption is okay
                     //if not it will mean it is corupt
-                    String sTest = sNewPw;
                     // The test line is the new password encrypted with itself.
                     // LoadPasswordsFromFile decrypts it and compares it with App.sActPW to check
                     // the key.
-                    String sEncr = aes.Encrypt(sTest, sNewPw, App.sSalt);
+                    String sEncr = aes.Encrypt(sNewPw, sNewPw, App.sSalt);
                     // Test value and hint joined with the separator give exactly two fields. That
                     // is the count the loader checks for.
                     sEncr = sEncr + App.sSeparator + sNewHint;

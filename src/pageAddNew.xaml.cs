@@ -113,7 +113,6 @@ namespace PIN_Sentry
         /// </summary>
         private void buttonSave_Click(object sender, EventArgs e)
         {
-            uscDescAndData u;
             clsNameValuePair nv;
 
             if (txtDescrption.Text.Length == 0)
@@ -136,9 +135,8 @@ namespace PIN_Sentry
                 clsPassRecord p = new clsPassRecord();
                 p.sDescription = txtDescrption.Text;
                 p.liDescAndData = new List<clsNameValuePair>();
-                foreach (uscDescAndData d in this.listFields.Items)
+                foreach (uscDescAndData u in this.listFields.Items)
                 {
-                    u = d;
                     nv = new clsNameValuePair();
                     nv.sDesc = u.GetDesc();
                     nv.sData = u.GetData();
@@ -163,9 +161,8 @@ namespace PIN_Sentry
                 }
                 App.cpassEdit.sDescription = txtDescrption.Text;
                 App.cpassEdit.liDescAndData = new List<clsNameValuePair>();
-                foreach (uscDescAndData d in this.listFields.Items)
+                foreach (uscDescAndData u in this.listFields.Items)
                 {
-                    u = d;
                     nv = new clsNameValuePair();
                     nv.sDesc = u.GetDesc();
                     nv.sData = u.GetData();
@@ -191,10 +188,8 @@ namespace PIN_Sentry
         private void RemoveEmptyFields()
         {
             List<uscDescAndData> liMarkRemove = new List<uscDescAndData>();
-            uscDescAndData u;
-            foreach (uscDescAndData d in this.listFields.Items)
+            foreach (uscDescAndData u in this.listFields.Items)
             {
-                u = d;
                 if (u.GetDesc() == "" || u.GetDesc() == "Enter or select new field name" || u.GetDesc() == "Not used")
                     liMarkRemove.Add(u);
             }
@@ -235,14 +230,11 @@ namespace PIN_Sentry
 
         private void AllowFieldsToEdit(bool blIsAllowed)
         {
-            uscDescAndData u;
-
             txtDescrption.IsEnabled = blIsAllowed;
             lblDescription.IsHitTestVisible = blIsAllowed;
 
-            foreach (object o in this.listFields.Items)
+            foreach (uscDescAndData u in this.listFields.Items)
             {
-                u = (uscDescAndData)o;
                 u.AllowFieldsToEdit(blIsAllowed);
             }
         }
